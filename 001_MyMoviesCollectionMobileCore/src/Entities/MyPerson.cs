@@ -31,10 +31,6 @@ namespace MyMoviesCollectionMobile.Core.Entities
             WasAdded = false;
         }
 
-        public MyPerson(PersonResult personResult) : this(personResult.Id, personResult.Name, personResult.ProfilePath)
-        {
-        }
-
         public MyPerson(SearchPerson searchPerson) : this(searchPerson.Id, searchPerson.Name, searchPerson.ProfilePath)
         {
         }

@@ -13,7 +13,7 @@ namespace MyMoviesCollectionMobile.Core.Messages
 		public decimal Rating { get; private set; }
 		public bool UpdateOnlyMy { get; private set; }
 
-		public MyMoviesChangedMessage(object sender, int tmdbId, bool wasAdded, decimal rating, bool updateOnlyMy) : base(sender)
+		public MyMoviesChangedMessage(object sender, int tmdbId, bool wasAdded, decimal rating = 0m, bool updateOnlyMy = false) : base(sender)
 		{
 			TmdbId = tmdbId;
 			WasAdded = wasAdded;

@@ -11,7 +11,7 @@ namespace MyMoviesCollectionMobile.Core.Messages
 		public bool WasAdded { get; private set; }
 		public bool UpdateOnlyMy { get; private set; }
 
-		public MyPeopleChangedMessage(object sender, int tmdbId, bool wasAdded, bool updateOnlyMy) : base(sender)
+		public MyPeopleChangedMessage(object sender, int tmdbId, bool wasAdded, bool updateOnlyMy = false) : base(sender)
 		{
 			TmdbId = tmdbId;
 			WasAdded = wasAdded;

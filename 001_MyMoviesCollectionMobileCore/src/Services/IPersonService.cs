@@ -10,7 +10,7 @@ namespace MyMoviesCollectionMobile.Core.Services
     /// </summary>
     public interface IPersonService
     {
-        Task<SearchContainer<PersonResult>> List(int page, string language);
+        Task<SearchContainer<SearchPerson>> List(int page, string language);
 
         Task<Person> FindById(int id, string language);
 

@@ -5,7 +5,6 @@ using MvvmCross.Core.ViewModels;
 using MvvmCross.Plugins.Messenger;
 using MyMoviesCollectionMobile.Core.Entities;
 using MyMoviesCollectionMobile.Core.Services;
-using MyMoviesCollectionMobile.Core.Messages.Generic;
 using MyMoviesCollectionMobile.Core.Messages;
 
 namespace MyMoviesCollectionMobile.Core.ViewModels

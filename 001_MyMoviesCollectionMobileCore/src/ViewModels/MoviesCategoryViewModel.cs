@@ -30,7 +30,7 @@ namespace MyMoviesCollectionMobile.Core.ViewModels
 		private ObservableCollection<EntityWrap<MyMovie>> _movies;
 		private MvxAsyncCommand _loadMoreCommand;
 
-        public MoviesCategoryViewModel(IMovieService movieService, IUserService userService, IMvxMessenger messenger, string title, DiscoverMovieSortBy sortBy, DateTime? primaryReleaseDate)
+        public MoviesCategoryViewModel(IMovieService movieService, IUserService userService, IMvxMessenger messenger, string title, DiscoverMovieSortBy sortBy, DateTime? primaryReleaseDate = null)
 		{
 			_movieService = movieService;
 			_userService = userService;

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using MvvmCross.Core.ViewModels;
 using MyMoviesCollectionMobile.Core.Helpers;
-using MyMoviesCollectionMobile.Core.Infrastructure.Exceptions;
 using MyMoviesCollectionMobile.Core.Services;
 
 namespace MyMoviesCollectionMobile.Core.ViewModels

@@ -6,7 +6,6 @@ using System.Windows.Input;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Plugins.Messenger;
 using MyMoviesCollectionMobile.Core.Entities;
-using MyMoviesCollectionMobile.Core.Infrastructure.Exceptions;
 using MyMoviesCollectionMobile.Core.Messages;
 using MyMoviesCollectionMobile.Core.Services;
 using TMDbLib.Objects.General;
