@@ -272,7 +272,7 @@ namespace MyMoviesCollectionMobile.Core.ViewModels
                         case "IsFavorite":
                         case "WatchedTimes":
                             _messenger.Publish(new MyMoviesChangedMessage(this, Movie.Id, WasAdded, MyMovie.Rating));
-                            await _userService.EditUserMovieRating(UserToken, Movie.Id, MyMovie.FormattedRating, MyMovie.IsFavorite, MyMovie.WatchedTimes);
+                            await _userService.EditUserMovieRating(UserToken, Movie.Id, MyMovie.Rating, MyMovie.IsFavorite, MyMovie.WatchedTimes);
                             break;
                         case "HasDvdStorage":
                         case "HasBluRayStorage":

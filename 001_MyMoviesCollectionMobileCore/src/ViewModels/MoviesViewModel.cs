@@ -65,7 +65,7 @@ namespace MyMoviesCollectionMobile.Core.ViewModels
         private void DoGoToSearchCommand()
         {
             if (CanExecuteConnectedCommand(GoToSearchCommand))
-                ShowViewModel<SearchMoviesViewModel>(new { myMovies = false });
+                ShowViewModel<SearchMoviesViewModel>(new { onlyMyMovies = false });
         }
 
         #endregion

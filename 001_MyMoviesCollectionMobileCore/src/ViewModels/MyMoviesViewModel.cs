@@ -59,7 +59,7 @@ namespace MyMoviesCollectionMobile.Core.ViewModels
         {
             if (CanExecuteConnectedCommand(GoToSearchCommand, false))
             {
-                ShowViewModel<SearchMoviesViewModel>(new { presentAsModal = true });
+                ShowViewModel<SearchMoviesViewModel>(new { presentAsModal = true, onlyMyMovies = true });
             }
         }
 

@@ -59,7 +59,7 @@ namespace MyMoviesCollectionMobile.Core.ViewModels
         {
             if (CanExecuteConnectedCommand(GoToSearchCommand, false))
             {
-                ShowViewModel<SearchPeopleViewModel>(new { presentAsModal = true });
+                ShowViewModel<SearchPeopleViewModel>(new { presentAsModal = true, onlyMyPeople = true });
             }
         }
 

@@ -49,7 +49,7 @@ namespace MyMoviesCollectionMobile.Core.ViewModels
         {
             if (CanExecuteConnectedCommand(GoToSearchCommand))
             {
-                ShowViewModel<SearchPeopleViewModel>(new {showWatchedMovies = false});
+                ShowViewModel<SearchPeopleViewModel>(new {onlyMyPeople = false});
             }
         }
 
