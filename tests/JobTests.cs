@@ -12,6 +12,8 @@ using MyMoviesCollectionMobile.Core.Entities;
 using MyMoviesCollectionMobile.Core.Messages;
 using MyMoviesCollectionMobile.Core.ViewModels;
 using MyMoviesCollectionMobile.Droid.Views;
+using MyMoviesCollectionMobile.Droid.Views.Fragments;
+using Android.Support.V4.App;
 using Plugin.Settings;
 using Plugin.Share;
 using Xunit;
@@ -452,8 +454,10 @@ namespace MyMoviesCollectionMobile.Tests
         public Task AndroidScreens_TabsMenuPeopleGridAndSignUpForm_Run() => OnUi(async () =>
         {
             await LaunchLoggedIn();
-            var moviesFragment = (MyMoviesCollectionMobile.Droid.Views.Fragments.MoviesFragment)null;
             Assert.Contains("MvxRecyclerView #id/fragment_movies_category_recycler", Activity.Top.Describe());
+            var moviesFragment = (MoviesFragment)((FragmentActivity)Activity.Top).SupportFragmentManager.Fragments.Single();
+            Assert.True(moviesFragment.OnOptionsItemSelected(moviesFragment.Menu.FindItem(MyMoviesCollectionMobile.Droid.Resource.Id.action_search)));
+            Assert.False(Shown<SearchMoviesViewModel>().OnlyMyMovies);
             Shown<HomeViewModel>().ShowMenu();
             Shown<MenuViewModel>().ShowSelectedMenuViewModel(typeof(PeopleViewModel));
             var screen = Activity.Top.Describe();

@@ -158,6 +158,7 @@ namespace MvvmCross.Droid.Shared.Presenter
             var frame = Activity.Top.FindViewById<ViewGroup>(attribute.FragmentContentId);
             frame.RemoveAllViews();
             frame.AddView(((Fragment)view).Create(Activity.Top, frame));
+            ((FragmentActivity)Activity.Top).SupportFragmentManager.Fragments.Add((Fragment)view);
         }
 
         public void Close(IMvxViewModel viewModel)
@@ -203,10 +204,12 @@ namespace MvvmCross.Droid.Support.V4
     public class MvxCachingFragmentStatePagerAdapter : PagerAdapter
     {
         private readonly Context _context;
+        private readonly FragmentManager _fragmentManager;
 
         public MvxCachingFragmentStatePagerAdapter(Context context, FragmentManager fragmentManager, List<FragmentInfo> fragments)
         {
             _context = context;
+            _fragmentManager = fragmentManager;
             Fragments = fragments;
         }
 
@@ -222,6 +225,7 @@ namespace MvvmCross.Droid.Support.V4
             info.CachedFragment = (Fragment)Activator.CreateInstance(info.FragmentType);
             ((IMvxFragmentView)info.CachedFragment).DataContext = info.ViewModel;
             container.AddView(info.CachedFragment.Create((Activity)_context, container));
+            _fragmentManager.Fragments.Add(info.CachedFragment);
             return info.CachedFragment;
         }
 

@@ -93,6 +93,7 @@ namespace Android.Support.V4.App
 {
     public class FragmentManager
     {
+        public List<Fragment> Fragments { get; } = new List<Fragment>();
     }
 
     public class FragmentActivity : Activity
