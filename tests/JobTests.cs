@@ -160,7 +160,6 @@ namespace MyMoviesCollectionMobile.Tests
         public Task Toggle_AddsAndRemovesAFilmOrPerson_EveryListAndTheServiceAgreeing() => OnUi(async () =>
         {
             var user = await LaunchLoggedIn();
-            Shown<HomeViewModel>().ShowMenu();
             Shown<MenuViewModel>().ShowSelectedMenuViewModel(typeof(MyMoviesViewModel));
             var myMovies = Shown<MyMoviesViewModel>();
             var popular = await LoadedCategory(0);
@@ -197,7 +196,6 @@ namespace MyMoviesCollectionMobile.Tests
             await UserService.EditUserMovieRating(user.Token, 104, 0m, false, 1);
             Launch();
             await Until(() => BaseViewModel.BaseMyMoviesLoaded);
-            Shown<HomeViewModel>().ShowMenu();
             Shown<MenuViewModel>().ShowSelectedMenuViewModel(typeof(MyMoviesViewModel));
             var categories = Shown<MyMoviesViewModel>().MyMoviesCategoryViewModels;
 
@@ -251,7 +249,6 @@ namespace MyMoviesCollectionMobile.Tests
         public Task BrowsePeople_ShowsPopularPeoplePageByPage() => OnUi(async () =>
         {
             await LaunchLoggedIn(personIds: new[] { 206 });
-            Shown<HomeViewModel>().ShowMenu();
             Shown<MenuViewModel>().ShowSelectedMenuViewModel(typeof(PeopleViewModel));
             var popular = Shown<PeopleViewModel>().PeopleCategoryViewModels.Single();
             await Until(() => !popular.IsLoadingPeople);
@@ -266,7 +263,6 @@ namespace MyMoviesCollectionMobile.Tests
         public Task MyPeople_TwoOrders_TheTotal_AndRemoval() => OnUi(async () =>
         {
             var user = await LaunchLoggedIn(personIds: new[] { 202, 201, 205 });
-            Shown<HomeViewModel>().ShowMenu();
             Shown<MenuViewModel>().ShowSelectedMenuViewModel(typeof(MyPeopleViewModel));
             var myPeople = Shown<MyPeopleViewModel>();
             var categories = myPeople.MyPeopleCategoryViewModels;
@@ -286,7 +282,6 @@ namespace MyMoviesCollectionMobile.Tests
         public Task PersonDetails_ShowThePerson_AddThem_SaveNotes_AndOpenAFilm() => OnUi(async () =>
         {
             var user = await LaunchLoggedIn();
-            Shown<HomeViewModel>().ShowMenu();
             Shown<MenuViewModel>().ShowSelectedMenuViewModel(typeof(PeopleViewModel));
             var popular = Shown<PeopleViewModel>().PeopleCategoryViewModels.Single();
             await Until(() => !popular.IsLoadingPeople);
@@ -321,7 +316,6 @@ namespace MyMoviesCollectionMobile.Tests
             await Run(search.SearchCommand, " ");
             Assert.Equal("No results found", LastToast);
 
-            Shown<HomeViewModel>().ShowMenu();
             Shown<MenuViewModel>().ShowSelectedMenuViewModel(typeof(MyMoviesViewModel));
             Shown<MyMoviesViewModel>().GoToSearchCommand.Execute(null);
             var searchMine = Shown<SearchMoviesViewModel>();
@@ -333,7 +327,6 @@ namespace MyMoviesCollectionMobile.Tests
         public Task SearchPeople_OnTmdbFromThePeople_InMyPeopleFromMine() => OnUi(async () =>
         {
             await LaunchLoggedIn(personIds: new[] { 201 });
-            Shown<HomeViewModel>().ShowMenu();
             Shown<MenuViewModel>().ShowSelectedMenuViewModel(typeof(PeopleViewModel));
             Shown<PeopleViewModel>().GoToSearchCommand.Execute(null);
             var search = Shown<SearchPeopleViewModel>();
@@ -354,7 +347,6 @@ namespace MyMoviesCollectionMobile.Tests
         public Task ListItems_OpenTheirDetailsWithTheirIdNameAndPicture() => OnUi(async () =>
         {
             await LaunchLoggedIn(new[] { 108 }, new[] { 204 });
-            Shown<HomeViewModel>().ShowMenu();
             Shown<MenuViewModel>().ShowSelectedMenuViewModel(typeof(MyMoviesViewModel));
             Shown<MyMoviesViewModel>().MyMoviesCategoryViewModels[0].Movies.Single().GoToDetailsCommand.Execute(null);
             var movie = Shown<MovieDetailsViewModel>();
@@ -372,7 +364,6 @@ namespace MyMoviesCollectionMobile.Tests
         public Task Menu_GoesToASection_AndLogsOutAfterConfirming() => OnUi(async () =>
         {
             await LaunchLoggedIn(new[] { 101 });
-            Shown<HomeViewModel>().ShowMenu();
             Shown<MenuViewModel>().ShowSelectedMenuViewModel(typeof(PeopleViewModel));
             Assert.StartsWith("HomeActivity: People", Activity.Top.Describe());
 
@@ -458,7 +449,6 @@ namespace MyMoviesCollectionMobile.Tests
             var moviesFragment = (MoviesFragment)((FragmentActivity)Activity.Top).SupportFragmentManager.Fragments.Single();
             Assert.True(moviesFragment.OnOptionsItemSelected(moviesFragment.Menu.FindItem(MyMoviesCollectionMobile.Droid.Resource.Id.action_search)));
             Assert.False(Shown<SearchMoviesViewModel>().OnlyMyMovies);
-            Shown<HomeViewModel>().ShowMenu();
             Shown<MenuViewModel>().ShowSelectedMenuViewModel(typeof(PeopleViewModel));
             var screen = Activity.Top.Describe();
             Assert.Contains("TabLayout #id/tabs [Most popular]", screen);

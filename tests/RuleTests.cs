@@ -83,7 +83,6 @@ namespace MyMoviesCollectionMobile.Tests
         public Task Ratings_ComeBackFromTheServiceAsTheyWereGiven() => OnUi(async () =>
         {
             var user = await LaunchLoggedIn(new[] { 107 });
-            Shown<HomeViewModel>().ShowMenu();
             Shown<MenuViewModel>().ShowSelectedMenuViewModel(typeof(MyMoviesViewModel));
             Shown<MyMoviesViewModel>().MyMoviesCategoryViewModels[0].Movies.Single().GoToDetailsCommand.Execute(null);
             var details = Shown<MovieDetailsViewModel>();

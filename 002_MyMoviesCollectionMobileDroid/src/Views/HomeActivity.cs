@@ -6,7 +6,7 @@ using MvvmCross.Droid.Support.V7.AppCompat;
 namespace MyMoviesCollectionMobile.Droid.Views
 {
     /// <summary>
-    /// Hosts the home sections (films, people) in content_frame.
+    /// Hosts the home sections (films, people) in content_frame, beside the menu.
     /// </summary>
     [Activity(Label = "My Movies Collection")]
     public class HomeActivity : MvxCachingFragmentCompatActivity<HomeViewModel>
@@ -16,6 +16,8 @@ namespace MyMoviesCollectionMobile.Droid.Views
             base.OnCreate(bundle);
 
             SetContentView(Resource.Layout.activity_home);
+
+            ViewModel.ShowMenu();
         }
     }
 }
