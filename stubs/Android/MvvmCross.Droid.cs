@@ -221,12 +221,11 @@ namespace MvvmCross.Droid.Support.V4
 
         public override object InstantiateItem(ViewGroup container, int position)
         {
-            var info = Fragments[position];
-            info.CachedFragment = (Fragment)Activator.CreateInstance(info.FragmentType);
-            ((IMvxFragmentView)info.CachedFragment).DataContext = info.ViewModel;
-            container.AddView(info.CachedFragment.Create((Activity)_context, container));
-            _fragmentManager.Fragments.Add(info.CachedFragment);
-            return info.CachedFragment;
+            var fragment = (Fragment)Activator.CreateInstance(Fragments[position].FragmentType);
+            ((IMvxFragmentView)fragment).DataContext = Fragments[position].ViewModel;
+            container.AddView(fragment.Create((Activity)_context, container));
+            _fragmentManager.Fragments.Add(fragment);
+            return fragment;
         }
 
         public class FragmentInfo
@@ -243,8 +242,6 @@ namespace MvvmCross.Droid.Support.V4
             public Type FragmentType { get; private set; }
 
             public object ViewModel { get; private set; }
-
-            public Fragment CachedFragment { get; set; }
         }
     }
 }

@@ -285,15 +285,15 @@ namespace Android.Support.V7.Widget
 
         public bool HasFixedSize { get; set; }
 
-        public List<ItemDecoration> ItemDecorations { get; } = new List<ItemDecoration>();
-
         public override int ChildCount => _visibleItems;
 
         public virtual Adapter GetAdapter() => null;
 
         public int GetChildAdapterPosition(View child) => Children.IndexOf(child);
 
-        public void AddItemDecoration(ItemDecoration decoration) => ItemDecorations.Add(decoration);
+        public void AddItemDecoration(ItemDecoration decoration)
+        {
+        }
 
         public void AddOnScrollListener(OnScrollListener listener) => _scrollListeners.Add(listener);
 
