@@ -239,6 +239,15 @@ namespace MyMoviesCollectionMobile.Tests
             var saved = await UserService.FindUserMovie(user.Token, 106);
             Assert.Equal(new object[] { "Saw it twice", 4.5m }, new object[] { saved.Observations, saved.Rating });
 
+            CrossSettings.Current.AddOrUpdateValue(SettingsKeys.TokenKey, "expired");
+            await Run(details.ToggleMovieCommand);
+            Assert.True(details.WasAdded);
+            Assert.Equal("Saw it twice", details.MyMovie.Observations);
+            CrossSettings.Current.AddOrUpdateValue(SettingsKeys.TokenKey, user.Token);
+            Snackbar.Shown.Last().PerformAction();
+            await Until(async () => (await UserService.FindUserMovie(user.Token, 106)) == null);
+            Assert.False(details.WasAdded);
+
             await Run(details.WatchMovieTrailerCommand);
             Assert.Contains(details.TrailerUrl, ((ShareImplementation)CrossShare.Current).OpenedUrls);
             details.GoToCastPersonDetailsCommand.Execute(details.Movie.Credits.Cast[1]);
@@ -297,6 +306,15 @@ namespace MyMoviesCollectionMobile.Tests
             details.MyPerson.Observations = "Favourite actress";
             await Run(details.SaveObservationsCommand);
             Assert.Equal("Favourite actress", (await UserService.ListUserMoviesPeople(user.Token)).Single().Observations);
+
+            CrossSettings.Current.AddOrUpdateValue(SettingsKeys.TokenKey, "expired");
+            await Run(details.TogglePersonCommand);
+            Assert.True(details.WasAdded);
+            Assert.Equal("Favourite actress", details.MyPerson.Observations);
+            CrossSettings.Current.AddOrUpdateValue(SettingsKeys.TokenKey, user.Token);
+            Snackbar.Shown.Last().PerformAction();
+            await Until(async () => (await UserService.ListUserMoviesPeople(user.Token)).Count == 0);
+            Assert.False(details.WasAdded);
 
             details.GoToRoleMovieDetailsCommand.Execute(details.Person.MovieCredits.Cast[1]);
             var movie = Shown<MovieDetailsViewModel>();

@@ -52,6 +52,7 @@ namespace MyMoviesCollectionMobile.Tests
             var state = new StateValueConverter();
             Assert.Equal(new object[] { "Watched", "Not watched", "" }, new[] { state.Convert(true, null, "Not watched|Watched", null), state.Convert(false, null, "Not watched|Watched", null), state.Convert(true, null, null, null) });
             Assert.Equal("https://image.tmdb.org/t/p/w500/p106.jpg", new TMDBImageUrlValueConverter().Convert("/p106.jpg", null, 500, null));
+            Assert.Null(new TMDBImageUrlValueConverter().Convert(null, null, 500, null));
             await Task.CompletedTask;
         });
 

@@ -22,8 +22,8 @@ namespace MyMoviesCollectionMobile.Core.Helpers
 			foreach (var s in errors)
 				retorno.AppendFormat("{0}\n", s);
 
-			// Drops the final "\n". With an empty list the length is -1 and Substring throws.
-			return retorno.ToString().Substring(0, retorno.ToString().Length - 1);
+			// Drops the final "\n"; an empty list gives an empty string.
+			return retorno.ToString().Substring(0, Math.Max(retorno.ToString().Length - 1, 0));
 		}
 
 		public static string ToWordUpper(this string str)

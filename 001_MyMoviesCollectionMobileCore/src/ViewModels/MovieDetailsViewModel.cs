@@ -168,9 +168,12 @@ namespace MyMoviesCollectionMobile.Core.ViewModels
         {
             if (CanExecuteConnectedCommand(ToggleMovieCommand))
             {
+                var myMovie = MyMovie;
+
                 try
                 {
                     WasAdded = !WasAdded;
+                    MyMovie.PropertyChanged -= OnMyMoviePropertyChanged;
                     MyMovie = new MyMovie(Movie) {WasAdded = WasAdded};
 
                     ToastPlugin.Show(string.Format(WasAdded ? LanguageText("AddedMovie") : LanguageText("RemovedMovie"), Movie.Title));
@@ -189,6 +192,9 @@ namespace MyMoviesCollectionMobile.Core.ViewModels
                 }
                 catch (Exception ex)
                 {
+                    WasAdded = !WasAdded;
+                    MyMovie = myMovie;
+                    MyMovie.PropertyChanged += OnMyMoviePropertyChanged;
                     RetryCommand(ToggleMovieCommand);
                 }
             }

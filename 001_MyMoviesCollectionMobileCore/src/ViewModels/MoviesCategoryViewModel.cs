@@ -230,6 +230,7 @@ namespace MyMoviesCollectionMobile.Core.ViewModels
 				}
                 catch (Exception)
                 {
+                    movie.WasAdded = !movie.WasAdded;
                     GenericErrorMessage();
                 }
             }

@@ -158,6 +158,10 @@ namespace MyMoviesCollectionMobile.Core.ViewModels
                 }
                 catch (Exception)
                 {
+                    movie.WasAdded = !movie.WasAdded;
+                    BaseMyMovies.Add(movie);
+                    DoReloadCommand();
+                    _messenger.Publish(new MyMoviesChangedMessage(this, movie.TmdbId, movie.WasAdded, movie.Rating));
                     GenericErrorMessage();
                 }
             }

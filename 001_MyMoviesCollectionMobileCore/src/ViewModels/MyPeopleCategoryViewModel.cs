@@ -141,6 +141,10 @@ namespace MyMoviesCollectionMobile.Core.ViewModels
                 }
                 catch (Exception)
                 {
+                    person.WasAdded = !person.WasAdded;
+                    BaseMyPeople.Add(person);
+                    DoReloadCommand();
+                    _messenger.Publish(new MyPeopleChangedMessage(this, person.TmdbId, person.WasAdded, false));
                     GenericErrorMessage();
                 }
             }

@@ -152,6 +152,7 @@ namespace MyMoviesCollectionMobile.Core.ViewModels
                 }
                 catch (Exception)
                 {
+                    person.WasAdded = !person.WasAdded;
                     GenericErrorMessage();
                 }
             }

@@ -105,6 +105,8 @@ namespace MyMoviesCollectionMobile.Core.ViewModels
         {
             if (CanExecuteConnectedCommand(TogglePersonCommand))
             {
+                var myPerson = MyPerson;
+
                 try
                 {
                     WasAdded = !WasAdded;
@@ -130,6 +132,8 @@ namespace MyMoviesCollectionMobile.Core.ViewModels
                 }
                 catch (Exception)
                 {
+                    WasAdded = !WasAdded;
+                    MyPerson = myPerson;
                     RetryCommand(TogglePersonCommand);
                 }
             }

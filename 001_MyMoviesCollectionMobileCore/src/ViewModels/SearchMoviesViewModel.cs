@@ -177,6 +177,7 @@ namespace MyMoviesCollectionMobile.Core.ViewModels
                 }
                 catch (Exception e)
                 {
+                    movie.WasAdded = !movie.WasAdded;
                     GenericErrorMessage();
                 }
             }

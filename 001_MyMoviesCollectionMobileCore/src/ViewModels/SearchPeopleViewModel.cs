@@ -171,6 +171,7 @@ namespace MyMoviesCollectionMobile.Core.ViewModels
                 }
                 catch (Exception)
                 {
+                    person.WasAdded = !person.WasAdded;
                     GenericErrorMessage();
                 }
             }
