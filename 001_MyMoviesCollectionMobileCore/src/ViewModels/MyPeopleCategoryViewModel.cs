@@ -102,7 +102,7 @@ namespace MyMoviesCollectionMobile.Core.ViewModels
                             break;
                     }
 
-                    People = new ObservableCollection<EntityWrap<MyPerson>>(peopleList.Select(x => new EntityWrap<MyPerson>(x, this, DoToggleMovieCommand)).ToList());
+                    People = new ObservableCollection<EntityWrap<MyPerson>>(peopleList.Select(x => new EntityWrap<MyPerson>(x, this, DoTogglePersonCommand)).ToList());
                 }
 
                 IsLoadingPeople = false;
@@ -113,7 +113,7 @@ namespace MyMoviesCollectionMobile.Core.ViewModels
             }
         }
 
-        private async void DoToggleMovieCommand(MyPerson person)
+        private async void DoTogglePersonCommand(MyPerson person)
         {
             if (CanExecuteConnectedCommand(null, false))
             {

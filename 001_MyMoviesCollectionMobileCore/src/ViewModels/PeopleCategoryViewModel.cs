@@ -97,7 +97,7 @@ namespace MyMoviesCollectionMobile.Core.ViewModels
                                 BaseMyPeople.FirstOrDefault(x => x.TmdbId == personResult.Id) ??
                                 new MyPerson(personResult);
 
-                            People.Add(new EntityWrap<MyPerson>(myPerson, this, DoToggleMovieCommand));
+                            People.Add(new EntityWrap<MyPerson>(myPerson, this, DoTogglePersonCommand));
                         }
 
                         Page += 1;
@@ -117,7 +117,7 @@ namespace MyMoviesCollectionMobile.Core.ViewModels
             }
         }
 
-        private async void DoToggleMovieCommand(MyPerson person)
+        private async void DoTogglePersonCommand(MyPerson person)
         {
             if (CanExecuteConnectedCommand())
             {
@@ -126,11 +126,11 @@ namespace MyMoviesCollectionMobile.Core.ViewModels
                     var wasAdded = !person.WasAdded;
 
                     // Broadcast select
-                    var personStateCheck = People.FirstOrDefault(x => x.Entity.TmdbId == person.TmdbId);
+                    var personWrap = People.FirstOrDefault(x => x.Entity.TmdbId == person.TmdbId);
 
-                    if (personStateCheck != null)
+                    if (personWrap != null)
                     {
-                        personStateCheck.Entity.WasAdded = wasAdded;
+                        personWrap.Entity.WasAdded = wasAdded;
                     }
 
                     // Toast
