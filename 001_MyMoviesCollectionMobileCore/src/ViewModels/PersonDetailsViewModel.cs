@@ -42,8 +42,7 @@ namespace MyMoviesCollectionMobile.Core.ViewModels
                     Title = name;
                     ProfilePath = profilePath;
 
-                    var person = await _personService.FindById(tmdbId, CulturePlugin.CurrentCultureInfo().Name);
-                    Person = person;
+                    Person = await _personService.FindById(tmdbId, CulturePlugin.CurrentCultureInfo().Name);
 
                     var myPerson = BaseMyPeople.Find(x => x.TmdbId == tmdbId);
 
