@@ -19,18 +19,18 @@ namespace MyMoviesCollectionMobile.Droid.Views.Fragments
     { 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
-            var ignored = base.OnCreateView(inflater, container, savedInstanceState);
+            var view = base.OnCreateView(inflater, container, savedInstanceState);
             HasOptionsMenu = true;
 
-            ViewPager viewPager = ignored.FindViewById<ViewPager>(Resource.Id.pager);
+            ViewPager viewPager = view.FindViewById<ViewPager>(Resource.Id.pager);
             var fragmentInfoList = ViewModel.MoviesCategoryViewModels.Select(x => new MvxCachingFragmentStatePagerAdapter.FragmentInfo(x.Title, typeof(MoviesCategoryFragment), x)).ToList();
             viewPager.Adapter = new MvxCachingFragmentStatePagerAdapter(ParentActivity, ChildFragmentManager, fragmentInfoList);
 
-            TabLayout tabLayout = ignored.FindViewById<TabLayout>(Resource.Id.tabs);
+            TabLayout tabLayout = view.FindViewById<TabLayout>(Resource.Id.tabs);
             tabLayout.TabMode = TabLayout.ModeScrollable;
             tabLayout.SetupWithViewPager(viewPager);
 
-            return ignored;
+            return view;
         }
 
         public override void OnCreateOptionsMenu(IMenu menu, MenuInflater inflater)
