@@ -125,8 +125,8 @@ namespace MyMoviesCollectionMobile.Droid.Plugins
                 alertDialog.Show();
                 if (itemTemplateInt != 0 && itemTextInt != 0)
                 {
-                    var dividerHeight = (int)TypedValue.ApplyDimension(ComplexUnitType.Dip, 16, CurrentActivity.Resources.DisplayMetrics);
-                    alertDialog.ListView.SetPadding(dividerHeight, dividerHeight, dividerHeight, dividerHeight);
+                    var padding = (int)TypedValue.ApplyDimension(ComplexUnitType.Dip, 16, CurrentActivity.Resources.DisplayMetrics);
+                    alertDialog.ListView.SetPadding(padding, padding, padding, padding);
                     alertDialog.ListView.Divider = new ColorDrawable(new Color(ContextCompat.GetColor(CurrentActivity, Resource.Color.lblTextSelected)));
                     alertDialog.ListView.DividerHeight = (int)TypedValue.ApplyDimension(ComplexUnitType.Dip, 1, CurrentActivity.Resources.DisplayMetrics);
                 }
