@@ -22,7 +22,7 @@ using static MyMoviesCollectionMobile.Tests.Device;
 namespace MyMoviesCollectionMobile.Tests
 {
     /// <summary>
-    /// One test for each job of the plan, from the app's start.
+    /// One test for each of the app's jobs, from its start.
     /// </summary>
     public class JobTests
     {
